@@ -1066,6 +1066,16 @@ namespace Mist{
             // Same packing as Key, so keys built here match Key for the same group and element.
             return (uint)(((uint) g) << 16 ^ ((uint) e));
         }
+
+        /// <summary>
+        /// All the tags of the DICOM data dictionary, each with its VR and its name as the comment.
+        /// </summary>
+        public static DICOMTAG[] AllTags
+        {
+            get {
+                return mist.dicom.dicom_dictionary.all_tags;
+            }
+        }
     }
 
     /// <summary>
@@ -1497,6 +1507,9 @@ namespace Mist{
                     Module1.hls ((mist.dicom.dicom_info*) v2.info_, (mist.dicom.dicom_info*) v1);
                 }
             }
+            v2.path_ = path_;
+            v2.pixel_value_min_ = pixel_value_min_;
+            v2.pixel_value_max_ = pixel_value_max_;
 
             d = v2;
 
