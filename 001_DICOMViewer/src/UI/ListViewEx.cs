@@ -6,6 +6,11 @@ using System.Drawing;
 
 namespace DICOMViewer.UI {
 	/// <summary>
+	/// Called when a context menu is needed, with the mouse event of the right click.
+	/// </summary>
+	public delegate void ContextMenuEventHandler(object sender, MouseEventArgs e);
+
+	/// <summary>
 	/// カスタマイズされた ListView
 	/// </summary>
 	public class ListViewEx : ListView {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;
-using Mist.DType;
 
 namespace DICOMViewer.UI
 {
@@ -478,4 +477,9 @@ namespace DICOMViewer
             tag_ = obj;
         }
     }
+
+    /// <summary>
+    /// Called before a tooltip is shown; the handler may change the text of e.
+    /// </summary>
+    public delegate void ToolTipEventHandler(object sender, ToolTipEventArgs e);
 }

@@ -8,6 +8,21 @@ using System.Windows.Forms;
 
 namespace DICOMViewer.Windows {
     /// <summary>
+    /// The Windows version that Win32 finds at start; UnKnown for any other system.
+    /// </summary>
+    public enum OSType {
+        UnKnown,
+        Windows95,
+        Windows98,
+        WindowsMe,
+        WindowsNT,
+        Windows2000,
+        WindowsXP,
+        WindowsServer2003,
+        WindowsXP64
+    }
+
+    /// <summary>
     /// P/Invoke declarations and constants for user32, gdi32, kernel32 and winmm, plus key-state,
     /// OS-detection and screen-capture helpers.
     /// </summary>
