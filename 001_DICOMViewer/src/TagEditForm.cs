@@ -165,9 +165,9 @@ namespace DICOMViewer
 					MessageBox.Show ("Internal error occurred.");
 				}
 			} else {
-				// The VR box is left as it was, so after an unknown tag it may still show the type
-				// of the last tag that matched.
+				// An unknown tag has no VR of its own, so it is recorded as UN.
 				this.dicomInfo.Text = "Unknown tag!!";
+				this.dicomVR.Text = "UN";
 			}
 		}
 

@@ -424,14 +424,14 @@ namespace DICOMViewer.UI {
 				base.OnSelectedIndexChanged(EventArgs.Empty);
 			}
 			else {
-				// This is a live view of the selection, so it is already empty after the Clear
-				// below.
-				SelectedListViewItemCollection items = this.SelectedItems;
-				if (items.Count > 0) {
+				// The selection is copied before the Clear below empties it.
+				ListViewItem[] items = new ListViewItem[SelectedItems.Count];
+				SelectedItems.CopyTo(items, 0);
+				if (items.Length > 0) {
 					SelectedItems.Clear();
-					for (int i = 0; i < items.Count; ++i)
+					for (int i = 0; i < items.Length; ++i)
 						SelectGroup(items[i].Group, false, false);
-					EnsureVisible(items[items.Count - 1].Index);
+					EnsureVisible(items[items.Length - 1].Index);
 					base.OnSelectedIndexChanged(EventArgs.Empty);
 				}
 			}

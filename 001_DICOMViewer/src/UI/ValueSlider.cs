@@ -95,9 +95,8 @@ namespace DICOMViewer.UI
                 // Range is rounded half up to whole positions; Minimum 0, Maximum 1.25 and one
                 // decimal place give (12.5 + 0.5) = 13 positions.
                 trackBar.Maximum = (int)((Maximum - Minimum)*iKeta + 0.5M);
-                // Value is truncated here, not rounded as in the Value setter, so after a range
-                // change the slider can sit one position lower than Value would place it.
-                trackBar.Value = (int)((Value - Minimum)*iKeta);
+                // Value is rounded half up to the nearest position, as in the Value setter.
+                trackBar.Value = (int)((Value - Minimum)*iKeta + 0.5M);
             }
         }
 
@@ -115,7 +114,7 @@ namespace DICOMViewer.UI
             {
                 numericEdit.Maximum = value;
                 trackBar.Maximum = (int)((Maximum - Minimum) * iKeta + 0.5M);
-                trackBar.Value = (int)((Value - Minimum) * iKeta);
+                trackBar.Value = (int)((Value - Minimum) * iKeta + 0.5M);
             }
         }
 
