@@ -43,6 +43,17 @@ namespace Tests
         }
 
         [Fact]
+        public void EightBitPixelsInBigEndianOWAreInTheirOrder ()
+        {
+            // OW swaps the bytes of each word in big endian: pixels 0, 1, 127, 128, 254, 255.
+            using (DICOM little = DICOM.FromFile (TestData.Path ("ow8_te.dcm")))
+            using (DICOM big = DICOM.FromFile (TestData.Path ("ow8_tb.dcm"))) {
+                Assert.Equal (new[] { 0, 1, 127, 128, 254, 255 }, TestData.Levels (little.ToBitmap (265, 510)));
+                Assert.Equal (TestData.Levels (little.ToBitmap (265, 510)), TestData.Levels (big.ToBitmap (265, 510)));
+            }
+        }
+
+        [Fact]
         public void WhatIsNotDicomGivesNullOrFalse ()
         {
             byte[] text = Encoding.ASCII.GetBytes ("hello, this is a text file and not DICOM\n");
@@ -240,11 +251,14 @@ namespace Tests
 
     public class JpegLosslessTests
     {
-        [Fact]
-        public void DecodesToThePixelsOfTheUncompressedImage ()
+        [Theory]
+        [InlineData ("jl16.dcm")]
+        [InlineData ("jl16_restart.dcm")]
+        public void DecodesToThePixelsOfTheUncompressedImage (string file)
         {
+            // jl16_restart.dcm has a restart marker after each line.
             using (DICOM raw = DICOM.FromFile (TestData.Path ("jl16_raw.dcm")))
-            using (DICOM jpeg = DICOM.FromFile (TestData.Path ("jl16.dcm"))) {
+            using (DICOM jpeg = DICOM.FromFile (TestData.Path (file))) {
                 Assert.Equal (CompressionType.JPEG, jpeg.CompressionType);
                 Assert.Equal (raw.PixelValueMin, jpeg.PixelValueMin);
                 Assert.Equal (raw.PixelValueMax, jpeg.PixelValueMax);
