@@ -77,7 +77,6 @@ namespace DICOMViewer {
             // openMenu
             // 
             this.openMenu.Name = "openMenu";
-            this.openMenu.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O)));
             this.openMenu.Text = "&Open...";
             this.openMenu.Click += new System.EventHandler(this.OnOpen);
             // 
