@@ -61,6 +61,9 @@ namespace Tests
         public void DraggingRaisesValueChangingThenOneValueChanged ()
         {
             Rectangle thumb = (Rectangle) Ui.Property (bar, "Arrow");
+            // Hovering with no button down does not press the thumb.
+            Ui.Mouse (bar, "OnMouseMove", MouseButtons.None, thumb.X + 2, thumb.Y + 2);
+            Assert.False (Ui.Field<bool> (bar, "isPushed"));
             Press (thumb.X + 2);
             Ui.Mouse (bar, "OnMouseMove", MouseButtons.Left, 105, thumb.Y + 2);
             Assert.Equal (10, bar.Value);
@@ -163,7 +166,7 @@ namespace Tests
             }
             var a = new ListViewGroup ("A");
             var b = new ListViewGroup ("B");
-            list.Groups.AddRange (new[] { a, b });
+            list.Groups.AddRange (new[] { a, b, new ListViewGroup ("empty") });
             list.Items.AddRange (new[] { new ListViewItem ("a0", a), new ListViewItem ("a1", a), new ListViewItem ("b0", b) });
             host.Show ();
             Ui.Pump ();
@@ -199,6 +202,7 @@ namespace Tests
             Assert.Equal ("a0,a1", Selected ());
             Ui.Call (list, "OnKeyDown", new KeyEventArgs (Keys.N));
             Assert.Equal ("b0", Selected ());
+            // N passes over the empty group and wraps around.
             Ui.Call (list, "OnKeyDown", new KeyEventArgs (Keys.N));
             Assert.Equal ("a0,a1", Selected ());
             Ui.Call (list, "OnKeyDown", new KeyEventArgs (Keys.P));
@@ -265,6 +269,20 @@ namespace Tests
             view.DrawToBitmap (shot, new Rectangle (0, 0, 400, 300));
             // The 200x200 image is drawn 300 wide from the left 50.
             Assert.Equal (new[] { 0, 255, 255, 0 }, new[] { 45, 55, 345, 355 }.Select (x => (int) shot.GetPixel (x, 150).R));
+
+            // Pixels twice as tall as wide: a 200x100 image is as tall as it is wide, so it fits
+            // the same way, and unzoomed it is centred at its stretched height of 200.
+            view.Image = image = new Bitmap (200, 100);
+            using (Graphics g = Graphics.FromImage (image)) {
+                g.Clear (Color.White);
+            }
+            view.ResolutoinY = 2;
+            view.DrawToBitmap (shot, new Rectangle (0, 0, 400, 300));
+            Assert.Equal (new[] { 0, 255, 255, 0 }, new[] { 45, 55, 345, 355 }.Select (x => (int) shot.GetPixel (x, 150).R));
+            Assert.Equal (new[] { 255, 255 }, new[] { 2, 297 }.Select (y => (int) shot.GetPixel (200, y).R));
+            view.AutoZoom = false;
+            view.DrawToBitmap (shot, new Rectangle (0, 0, 400, 300));
+            Assert.Equal (new[] { 0, 255, 255, 0 }, new[] { 45, 55, 245, 255 }.Select (y => (int) shot.GetPixel (200, y).R));
         }
 
         [Fact]
@@ -287,6 +305,18 @@ namespace Tests
             }
             Ui.Mouse (view, "OnMouseMove", MouseButtons.None, 80, 60);
             Assert.Same (CustomCursors.Default, view.Cursor);
+
+            // The key and focus events still reach their handlers.
+            string raised = "";
+            view.KeyDown += (s, e) => raised += "down ";
+            view.KeyUp += (s, e) => raised += "up ";
+            view.Enter += (s, e) => raised += "enter ";
+            view.Leave += (s, e) => raised += "leave";
+            Ui.Call (view, "OnKeyDown", new KeyEventArgs (Keys.Space));
+            Ui.Call (view, "OnKeyUp", new KeyEventArgs (Keys.Space));
+            Ui.Call (view, "OnEnter", EventArgs.Empty);
+            Ui.Call (view, "OnLeave", EventArgs.Empty);
+            Assert.Equal ("down up enter leave", raised);
             host.Dispose ();
         }
     }
@@ -334,6 +364,8 @@ namespace Tests
                 Assert.Equal (form.Size, Win32.Capture (form).Size);
             }
             Assert.Null (Win32.Capture (Rectangle.Empty));
+            // The memory sizes are pointer-sized, as GlobalMemoryStatus writes them.
+            Assert.Equal (8 + 6 * IntPtr.Size, System.Runtime.InteropServices.Marshal.SizeOf (typeof (Win32.MEMORYSTATUS)));
         }
     }
 }

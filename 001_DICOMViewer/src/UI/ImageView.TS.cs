@@ -51,7 +51,7 @@ namespace DICOMViewer.UI {
 
         [Category("表示")]
         [Description("コントロール内で表示する画像のY軸方向の解像度")]
-        [DefaultValue(false)]
+        [DefaultValue(1.0)]
         public double ResolutoinY {
             get { return resoY; }
             set {
@@ -168,14 +168,14 @@ namespace DICOMViewer.UI {
             g.InterpolationMode = im;
             if (image_ != null) {
                 // Fit mode ignores Zoom and Position. It takes the smaller ratio so the whole
-                // width and height fit. For a 400x300 control and a 200x200 image, the ratios are
-                // 2 and 1.5, so the image is drawn 300 wide at left 50, top 0.
+                // width and stretched height fit. For a 400x300 control and a 200x200 image, the
+                // ratios are 2 and 1.5, so the image is drawn 300 wide at left 50, top 0.
                 if (this.AutoZoom == true && this.Image.Width != 0 && this.Image.Height != 0) {
                     double ratioW = (double)this.Width / (double)this.Image.Width;
-                    double ratioH = (double)this.Height / (double)this.Image.Height;
+                    double ratioH = (double)this.Height / ((double)this.Image.Height * this.resoY / this.resoX);
                     double ratio = ratioW < ratioH ? ratioW : ratioH;
                     double left = (double)((this.Width - (double)image_.Width * ratio) / 2);
-                    double top = (double)((this.Height - (double)image_.Height * ratio) / 2);
+                    double top = (double)((this.Height - (double)image_.Height * this.resoY / this.resoX * ratio) / 2);
                     double imageWidth = image_.Width * ratio;
                     // Height is stretched by resoY/resoX for non-square pixels. For example, resoY
                     // 2 and resoX 1 doubles the drawn height.
@@ -188,7 +188,7 @@ namespace DICOMViewer.UI {
                     // position.X 10, width 400 and image width 100: left = 20 + (400 - 200) / 2 =
                     // 120.
                     double left = (double)position.X * rz + (double)((this.Width - (double)image_.Width * rz) / 2);
-                    double top = (double)position.Y * rz + (double)((this.Height - (double)image_.Height * rz) / 2);
+                    double top = (double)position.Y * rz + (double)((this.Height - (double)image_.Height * this.resoY / this.resoX * rz) / 2);
                     double imageWidth = image_.Width * rz;
                     double imageHeight = image_.Height * this.resoY / this.resoX * rz;
                     g.DrawImage(image_, new RectangleF((float)left, (float)top, (float)imageWidth, (float)imageHeight));
@@ -202,6 +202,7 @@ namespace DICOMViewer.UI {
                 sf.LineAlignment = StringAlignment.Center;
                 g.DrawString(this.Text, this.Font, brush, new RectangleF(0, 0, Width, Height), sf);
                 brush.Dispose();
+                sf.Dispose();
             }
             g.SmoothingMode = orgSm;
             g.InterpolationMode = orgIm;
@@ -223,7 +224,7 @@ namespace DICOMViewer.UI {
         protected override void OnMouseDown(MouseEventArgs e) {
             // Focus is taken so the space key events arrive at this control.
             this.Focus();
-            if (ImageView.IsDragKeyPressed && e.Button == MouseButtons.Left) {
+            if (use_space_to_drag && ImageView.IsDragKeyPressed && e.Button == MouseButtons.Left) {
                 this.Cursor = CustomCursors.Dragging;
             }
             // These record the start of a possible drag; moves are measured from here.
@@ -233,7 +234,7 @@ namespace DICOMViewer.UI {
         }
 
         protected override void OnMouseMove(MouseEventArgs e) {
-            if (ImageView.IsDragKeyPressed) {
+            if (use_space_to_drag && ImageView.IsDragKeyPressed) {
                 if (e.Button == MouseButtons.Left) {
                     this.Cursor = CustomCursors.Dragging;
                     // The mouse delta is divided by zoom because position is in image pixels and
@@ -254,7 +255,7 @@ namespace DICOMViewer.UI {
         }
 
         protected override void OnMouseUp(MouseEventArgs e) {
-            if (ImageView.IsDragKeyPressed && e.Button == MouseButtons.Left) {
+            if (use_space_to_drag && ImageView.IsDragKeyPressed && e.Button == MouseButtons.Left) {
                 this.Cursor = CustomCursors.Drag;
             }
             else {
@@ -267,28 +268,32 @@ namespace DICOMViewer.UI {
         /// If space is already held when focus arrives, the drag cursor is shown.
         /// </summary>
         protected override void OnEnter(EventArgs e) {
-            if (ImageView.IsDragKeyPressed) {
+            if (use_space_to_drag && ImageView.IsDragKeyPressed) {
                 this.Cursor = CustomCursors.Drag;
             }
+            base.OnEnter(e);
         }
 
         protected override void OnLeave(EventArgs e) {
-            if (ImageView.IsDragKeyPressed) {
+            if (use_space_to_drag && ImageView.IsDragKeyPressed) {
                 this.Cursor = CustomCursors.Drag;
             }
+            base.OnLeave(e);
         }
 
         protected override void OnKeyDown(KeyEventArgs e) {
             // The cursor only switches from Default, so an active Dragging cursor is not replaced.
-            if (e.KeyCode == Keys.Space && this.Cursor == CustomCursors.Default) {
+            if (use_space_to_drag && e.KeyCode == Keys.Space && this.Cursor == CustomCursors.Default) {
                 this.Cursor = CustomCursors.Drag;
             }
+            base.OnKeyDown(e);
         }
 
         protected override void OnKeyUp(KeyEventArgs e) {
             if (e.KeyCode == Keys.Space && this.Cursor != CustomCursors.Default) {
                 this.Cursor = CustomCursors.Default;
             }
+            base.OnKeyUp(e);
         }
     }
 }

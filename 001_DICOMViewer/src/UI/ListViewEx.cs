@@ -287,16 +287,18 @@ namespace DICOMViewer.UI {
 						ListViewGroup group = SelectedItems[0].Group;
 						if (group != null && group.Items.Count > 0) {
 							// N moves to the next group and P to the previous, wrapping around at
-							// both ends; with the item's group at index 0, P moves to Groups.Count
-							// - 1.
+							// both ends and passing over empty groups; with the item's group at
+							// index 0, P moves to Groups.Count - 1.
 							int offset = e.KeyData == Keys.N ? 1 : -1 ;
-							int groupIndex = Groups.IndexOf(group) + offset;
-							if (groupIndex < 0) groupIndex = Groups.Count - 1;
-							else if (groupIndex >= Groups.Count) groupIndex = 0;
+							int groupIndex = Groups.IndexOf(group);
+							do {
+								groupIndex += offset;
+								if (groupIndex < 0) groupIndex = Groups.Count - 1;
+								else if (groupIndex >= Groups.Count) groupIndex = 0;
+							} while (Groups[groupIndex].Items.Count == 0);
 							SelectGroup(Groups[groupIndex], true);
-							// EnsureVisible is given the first item's Index, which the non-empty
-							// check above guarantees exists only for the starting group, not the
-							// target one.
+							// The loop stops at a group with items, at the latest back at the
+							// starting one, so its first item exists.
 							EnsureVisible(Groups[groupIndex].Items[0].Index);
 						}
 					}

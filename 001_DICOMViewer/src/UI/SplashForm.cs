@@ -52,6 +52,10 @@ namespace DICOMViewer.UI
 				{
 					components.Dispose();
 				}
+				if (backImage != null)
+				{
+					backImage.Dispose();
+				}
 			}
 			base.Dispose( disposing );
 		}

@@ -411,7 +411,7 @@ namespace DICOMViewer.UI
 		/// </summary>
 		public void DrawTick(Graphics g, Rectangle rc)
 		{
-			g.DrawLine(SystemPens.ControlDark, rc.X, rc.Y, rc.Right, rc.Height);
+			g.DrawLine(SystemPens.ControlDark, rc.X, rc.Y, rc.Right, rc.Bottom);
 		}
 		/// <summary>
 		/// 横向きの目盛りを描画する。
@@ -845,7 +845,7 @@ namespace DICOMViewer.UI
 						}
 					} else {
 						if (e.Button == MouseButtons.None)
-							isPushed = bShowToolTip;
+							isPushed = false;
 						Rectangle rc = Arrow;
 						rc.Inflate(2, 2);
 						if (rc.Contains(e.X, e.Y)) {

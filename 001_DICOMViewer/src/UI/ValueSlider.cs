@@ -70,7 +70,7 @@ namespace DICOMViewer.UI
         /// </summary>
         [Category("動作")]
         [Description("イベントを送信するかどうか")]
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         public bool RaiseEvents
         {
             get { return raiseEvents; }
@@ -233,7 +233,7 @@ namespace DICOMViewer.UI
         /// </summary>
         [Category("表示")]
         [Description("トラックバー上のボタンにマウスが来た時にツールチップを表示するかどうか")]
-        [DefaultValue(10)]
+        [DefaultValue(true)]
         public bool ShowToolTip
         {
             get { return trackBar.ShowToolTip; }
@@ -290,28 +290,27 @@ namespace DICOMViewer.UI
         protected override void OnGotFocus(EventArgs e)
         {
             numericEdit.Select(0, numericEdit.Text.Length);
+            base.OnGotFocus(e);
         }
         private void numericEdit_ValueChanged(object sender, System.EventArgs e)
         {
-            if (RaiseEvents)
+            // Events are turned off while the slider is moved, so that its change does not
+            // echo back here; the old setting is put back before ValueChanged fires. The value
+            // and the slider follow the edit box even while RaiseEvents is off.
+            bool temp = RaiseEvents;
+            RaiseEvents = false;
+            vValue = numericEdit.Value;
+            int iValue = (int)((numericEdit.Value - numericEdit.Minimum) * iKeta + 0.5M);
+            // A typed value that falls past the rounded slider range leaves the slider where
+            // it is instead of throwing.
+            if (trackBar.Minimum <= iValue && iValue <= trackBar.Maximum)
             {
-                // Events are turned off while the slider is moved, so that its change does not
-                // echo back here; the old setting is put back before ValueChanged fires.
-                bool temp = RaiseEvents;
-                RaiseEvents = false;
-                vValue = numericEdit.Value;
-                int iValue = (int)((numericEdit.Value - numericEdit.Minimum) * iKeta + 0.5M);
-                // A typed value that falls past the rounded slider range leaves the slider where
-                // it is instead of throwing.
-                if (trackBar.Minimum <= iValue && iValue <= trackBar.Maximum)
-                {
-                    trackBar.Value = iValue;
-                }
-                RaiseEvents = temp;
-                if (ValueChanged_ != null)
-                {
-                    ValueChanged_(this, e);
-                }
+                trackBar.Value = iValue;
+            }
+            RaiseEvents = temp;
+            if (RaiseEvents && ValueChanged_ != null)
+            {
+                ValueChanged_(this, e);
             }
         }
         private void trackBar_ValueChanged(object sender, System.EventArgs e)
@@ -363,10 +362,14 @@ namespace DICOMViewer.UI
             if (numericEdit.Value != Value)
             {
                 // Once the handle exists the edit box is updated later through the message queue,
-                // so it is set after the slider handler has rehooked its event; before that it is
-                // set right away.
+                // with its handler unhooked as the slider handlers do, so the update does not raise
+                // ValueChanged again; before that it is set right away.
                 if (this.Created)
-                    this.BeginInvoke(new UpdateTextHandler(__UpdateText__));
+                    this.BeginInvoke(new UpdateTextHandler(delegate {
+                        numericEdit.ValueChanged -= new System.EventHandler(this.numericEdit_ValueChanged);
+                        __UpdateText__();
+                        numericEdit.ValueChanged += new System.EventHandler(this.numericEdit_ValueChanged);
+                    }));
                 else
                     __UpdateText__();
             }

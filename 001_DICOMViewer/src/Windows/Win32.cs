@@ -42,12 +42,12 @@ namespace DICOMViewer.Windows {
             public int cyMax;
             public IntPtr hbrBack;
             public int dwContextHelpID;
-            public int dwMenuData;
+            public IntPtr dwMenuData;
 
             public MENUINFO(Control owner) {
                 cbSize = Marshal.SizeOf(typeof(MENUINFO));
-                fMask = dwStyle = cyMax = dwContextHelpID = dwMenuData = 0;
-                hbrBack = IntPtr.Zero;
+                fMask = dwStyle = cyMax = dwContextHelpID = 0;
+                hbrBack = dwMenuData = IntPtr.Zero;
             }
         }
 
@@ -154,12 +154,12 @@ namespace DICOMViewer.Windows {
         public struct MEMORYSTATUS {
             public int dwLength;
             public int dwMemoryLoad;
-            public int dwTotalPhys;
-            public int dwAvailPhys;
-            public int dwTotalPageFile;
-            public int dwAvailPageFile;
-            public int dwTotalVirtual;
-            public int dwAvailVirtual;
+            public UIntPtr dwTotalPhys;
+            public UIntPtr dwAvailPhys;
+            public UIntPtr dwTotalPageFile;
+            public UIntPtr dwAvailPageFile;
+            public UIntPtr dwTotalVirtual;
+            public UIntPtr dwAvailVirtual;
         }
 
         [DllImport("kernel32.dll")]
@@ -404,9 +404,9 @@ namespace DICOMViewer.Windows {
         /// <param name="rect">四角形の矩形</param>
         /// <returns>取得したイメージ</returns>
         public static Bitmap Capture(Rectangle rect) {
-            // Only Rectangle.Empty is rejected. Any other rectangle with zero width or height
-            // makes the Bitmap constructor throw.
-            if (rect == Rectangle.Empty) return null;
+            // A rectangle with no width or height gives no image, as the Bitmap constructor
+            // would throw.
+            if (rect.Width <= 0 || rect.Height <= 0) return null;
             // This copies from the desktop DC, so whatever is visible over the area is captured,
             // including overlapping windows.
             Graphics g = Graphics.FromHwnd(Win32.GetDesktopWindow());
