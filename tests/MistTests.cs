@@ -281,6 +281,22 @@ namespace Tests
                 Assert.Null (d.ToBitmap (2048, 4096));
             }
         }
+
+        [Fact]
+        public void TheLibjpegBindingsHoldPointerSlotsAndStopOnAFatalError ()
+        {
+            foreach (Type t in new[] { typeof (mist.JPEG_8), typeof (mist.JPEG_12), typeof (mist.JPEG_16) }) {
+                Type common = t.GetNestedType ("jpeg_common_struct");
+                Type decompress = t.GetNestedType ("jpeg_decompress_struct");
+                // err and mem are pointers, and the common header lines up with the decompressor.
+                Assert.Equal (2 * IntPtr.Size, (int) Marshal.OffsetOf (common, "is_decompressor"));
+                Assert.Equal (Marshal.OffsetOf (common, "is_decompressor"), Marshal.OffsetOf (decompress, "is_decompressor"));
+                // error_exit must not return to the decoder.
+                var exit = t.GetMethods (System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Single (m => m.Name.EndsWith ("ErrorExit"));
+                var e = Assert.Throws<System.Reflection.TargetInvocationException> (() => exit.Invoke (null, new[] { Activator.CreateInstance (common) }));
+                Assert.IsType<InvalidOperationException> (e.InnerException);
+            }
+        }
     }
 
     public class MistArrayTests

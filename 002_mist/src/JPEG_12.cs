@@ -68,10 +68,11 @@ namespace mist
         public static extern void jpeg12_destroy_decompress(ref jpeg_decompress_struct cinfo);
 
         /// <summary>
-        /// Empty handler. No exception or jump leaves the decoder from here.
+        /// A fatal decoder error must not return to the decoder, so it is thrown from here.
         /// </summary>
         internal static void JPEG12ErrorExit(ref jpeg_common_struct dinfo)
         {
+            throw new InvalidOperationException("The JPEG 12-bit decoder failed.");
         }
 
         /// <summary>
@@ -169,10 +170,10 @@ namespace mist
         {
             public IntPtr next_input_byte;
             /// <summary>
-            /// An IntPtr with an I4 marshalling hint. The count must not exceed the readable bytes
+            /// Pointer-sized, as the native count is. The count must not exceed the readable bytes
             /// at next_input_byte.
             /// </summary>
-            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
+            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.SysInt)]
             public IntPtr bytes_in_buffer;
 
             [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.FunctionPtr)]
@@ -194,10 +195,10 @@ namespace mist
         /// </summary>
         public struct jpeg_common_struct
         {
-            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPStruct)]
-            public jpeg_error_mgr err;
-            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPStruct)]
-            public jpeg_memory_mgr mem;
+            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.SysInt)]
+            public IntPtr err;
+            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.SysInt)]
+            public IntPtr mem;
 
             [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
             public int is_decompressor;
@@ -208,17 +209,16 @@ namespace mist
         /// </summary>
         public struct jpeg_decompress_struct
         {
-            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPStruct)]
-            public jpeg_error_mgr err;
-            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPStruct)]
-            public jpeg_memory_mgr mem;
-
-
-            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPStruct)]
-            public jpeg_source_mgr src;
+            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.SysInt)]
+            public IntPtr err;
+            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.SysInt)]
+            public IntPtr mem;
 
             [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
             public int is_decompressor;
+
+            [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.SysInt)]
+            public IntPtr src;
 
             [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
             public int image_width;

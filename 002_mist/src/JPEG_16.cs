@@ -65,10 +65,11 @@ namespace mist
         public static extern int jpeg16_read_header(ref jpeg_decompress_struct cinfo, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.I4)]int require_image);
 
         /// <summary>
-        /// Empty. Decoder errors do not unwind through here.
+        /// A fatal decoder error must not return to the decoder, so it is thrown from here.
         /// </summary>
         internal static void JPEG16ErrorExit(ref jpeg_common_struct dinfo)
         {
+            throw new InvalidOperationException("The JPEG 16-bit decoder failed.");
         }
 
         /// <summary>
@@ -154,7 +155,7 @@ namespace mist
         public struct jpeg_source_mgr
         {
             public IntPtr next_input_byte;
-            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.I4)]
+            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.SysInt)]
             public IntPtr bytes_in_buffer;
 
             [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.FunctionPtr)]
@@ -172,10 +173,10 @@ namespace mist
 
         public struct jpeg_common_struct
         {
-            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPStruct)]
-            public jpeg_error_mgr err;
-            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPStruct)]
-            public jpeg_memory_mgr mem;
+            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.SysInt)]
+            public IntPtr err;
+            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.SysInt)]
+            public IntPtr mem;
 
             [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.I4)]
             public int is_decompressor;
@@ -186,17 +187,16 @@ namespace mist
         /// </summary>
         public struct jpeg_decompress_struct
         {
-            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPStruct)]
-            public jpeg_error_mgr err;
-            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPStruct)]
-            public jpeg_memory_mgr mem;
-
-
-            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPStruct)]
-            public jpeg_source_mgr src;
+            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.SysInt)]
+            public IntPtr err;
+            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.SysInt)]
+            public IntPtr mem;
 
             [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.I4)]
             public int is_decompressor;
+
+            [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.SysInt)]
+            public IntPtr src;
 
             [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.I4)]
             public int image_width;

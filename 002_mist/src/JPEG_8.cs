@@ -54,10 +54,11 @@ namespace mist
         public static extern void jpeg8_destroy_decompress(ref jpeg_decompress_struct cinfo);
 
         /// <summary>
-        /// Empty. Errors are not surfaced from here.
+        /// A fatal decoder error must not return to the decoder, so it is thrown from here.
         /// </summary>
         internal static void JPEG8ErrorExit(ref jpeg_common_struct dinfo)
         {
+            throw new InvalidOperationException("The JPEG 8-bit decoder failed.");
         }
 
         internal static void JPEG8OutputMessage(ref jpeg_common_struct dinfo)
@@ -132,7 +133,7 @@ namespace mist
         public struct jpeg_source_mgr
         {
             public IntPtr next_input_byte;
-            [MarshalAs(UnmanagedType.I4)]
+            [MarshalAs(UnmanagedType.SysInt)]
             public IntPtr bytes_in_buffer;
 
             [MarshalAs(UnmanagedType.FunctionPtr)]
@@ -150,10 +151,10 @@ namespace mist
 
         public struct jpeg_common_struct
         {
-            [MarshalAs(UnmanagedType.LPStruct)]
-            public jpeg_error_mgr err;
-            [MarshalAs(UnmanagedType.LPStruct)]
-            public jpeg_memory_mgr mem;
+            [MarshalAs(UnmanagedType.SysInt)]
+            public IntPtr err;
+            [MarshalAs(UnmanagedType.SysInt)]
+            public IntPtr mem;
 
             [MarshalAs(UnmanagedType.I4)]
             public int is_decompressor;
@@ -164,17 +165,16 @@ namespace mist
         /// </summary>
         public struct jpeg_decompress_struct
         {
-            [MarshalAs(UnmanagedType.LPStruct)]
-            public jpeg_error_mgr err;
-            [MarshalAs(UnmanagedType.LPStruct)]
-            public jpeg_memory_mgr mem;
-
-
-            [MarshalAs(UnmanagedType.LPStruct)]
-            public jpeg_source_mgr src;
+            [MarshalAs(UnmanagedType.SysInt)]
+            public IntPtr err;
+            [MarshalAs(UnmanagedType.SysInt)]
+            public IntPtr mem;
 
             [MarshalAs(UnmanagedType.I4)]
             public int is_decompressor;
+
+            [MarshalAs(UnmanagedType.SysInt)]
+            public IntPtr src;
 
             [MarshalAs(UnmanagedType.I4)]
             public int image_width;

@@ -62,7 +62,7 @@ namespace Mist{
 
             // Byte size is the element count times the element size. For example 512 x 512 x 100
             // shorts gives 52,428,800 bytes.
-            num = num1 * num2 * num3 * (long) sizeof (short);
+            num = (long) num1 * num2 * num3 * sizeof (short);
 
             // GC.AddMemoryPressure rejects values that are not positive. The guard therefore skips
             // it for zero-sized or negative-dimension arrays.
@@ -115,7 +115,7 @@ namespace Mist{
 
             // Same size rule as the constructor with spacing. For example 256 x 256 x 1 shorts
             // gives 131,072 bytes.
-            num = num1 * num2 * num3 * (long) sizeof (short);
+            num = (long) num1 * num2 * num3 * sizeof (short);
 
             if (num > 0) {
                 GC.AddMemoryPressure (num);
@@ -353,7 +353,7 @@ namespace Mist{
 
             // Element size is 4 bytes here. For example 512 x 512 x 100 floats gives 104,857,600
             // bytes.
-            num = num1 * num2 * num3 * (long) sizeof (float);
+            num = (long) num1 * num2 * num3 * sizeof (float);
 
             if (num > 0) {
                 GC.AddMemoryPressure (num);
@@ -392,7 +392,7 @@ namespace Mist{
             bVisible = true;
             long num;
 
-            num = num1 * num2 * num3 * (long) sizeof (float);
+            num = (long) num1 * num2 * num3 * sizeof (float);
 
             if (num > 0) {
                 GC.AddMemoryPressure (num);
@@ -625,7 +625,7 @@ namespace Mist{
 
             // Element size is 8 bytes here. For example 512 x 512 x 100 doubles gives 209,715,200
             // bytes.
-            num = num1 * num2 * num3 * (long) sizeof (double);
+            num = (long) num1 * num2 * num3 * sizeof (double);
             if (num > 0) {
                 GC.AddMemoryPressure (num);
             }
@@ -663,7 +663,7 @@ namespace Mist{
             bVisible = true;
             long num;
 
-            num = num1 * num2 * num3 * (long) sizeof (double);
+            num = (long) num1 * num2 * num3 * sizeof (double);
 
             if (num > 0) {
                 GC.AddMemoryPressure (num);
@@ -1031,29 +1031,28 @@ namespace Mist{
         /// Comparer method, compared with DICOM tags which includes group numbers and element numbers.
         /// </summary>
         /// <returns>
-        /// Returns the difference value of each value of object.
+        /// Returns a negative value, zero or a positive value as this tag orders before, with or after obj.
         /// </returns>
         public virtual int CompareTo (object obj)
         {
-            // Orders by group first, then by element. For example (0x0010,0x0020) against
-            // (0x0010,0x0010) yields +16. Only the sign is meaningful to sorting. The argument is
-            // cast to DICOMTAG, so any other type throws InvalidCastException.
-            return (group_ << 16 & -65536) - (((DICOMTAG) obj).group_ << 16 & -65536)
-                - ((DICOMTAG) obj).element_ + element_;
+            // Orders by group first, then by element, as the unsigned Key does. For example
+            // (0x0010,0x0020) against (0x0010,0x0010) yields 1. Only the sign is meaningful to
+            // sorting. The argument is cast to DICOMTAG, so any other type throws
+            // InvalidCastException.
+            return Key.CompareTo (((DICOMTAG) obj).Key);
         }
 
         /// <summary>
         /// Comparer method, compared with DICOM tags which includes group numbers and element numbers.
         /// </summary>
         /// <returns>
-        /// Returns the difference value of each value of object.
+        /// Returns a negative value, zero or a positive value as the first tag orders before, with or after the second.
         /// </returns>
         public virtual int Compare (object x, object y)
         {
             // Same ordering as CompareTo, applied to two arbitrary objects. Both must be DICOMTAG
             // instances.
-            return (((DICOMTAG) x).group_ << 16 & -65536) - (((DICOMTAG) y).group_ << 16 & -65536)
-                - ((DICOMTAG) y).element_ + ((DICOMTAG) x).element_;
+            return ((DICOMTAG) x).Key.CompareTo (((DICOMTAG) y).Key);
         }
 
         /// <summary>
