@@ -11,14 +11,14 @@ namespace Mist
         /// </summary>
         public DICOM ()
         {
-            dicm_ = (mist.dicom.dicom_tag_container*) Module1.@new (sizeof (mist.dicom.dicom_tag_container));
-            info_ = (mist.dicom.dicom_info*) Module1.@new (sizeof (mist.dicom.dicom_info));
+            dicm_ = (mist.dicom.dicom_tag_container*) Native.@new (sizeof (mist.dicom.dicom_tag_container));
+            info_ = (mist.dicom.dicom_info*) Native.@new (sizeof (mist.dicom.dicom_info));
         }
 
         private mist.dicom.dicom_element_map Map
         {
             get {
-                return Module1.map_of (&dicm_->map);
+                return Native.map_of (&dicm_->map);
             }
         }
 

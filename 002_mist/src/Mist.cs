@@ -74,28 +74,28 @@ namespace Mist{
             // requested. Constructing many arrays in a loop pays this cost each time.
             GC.Collect ();
 
-            // v1 is owned by this constructor until the call below returns. After that, image_
-            // holds the result.
-            mist.lw* v1 = (mist.lw*) Module1.@new (96);
-            bool flag1 = false;
+            // The block is owned by this constructor until the call below returns. After that,
+            // image_ holds the result.
+            mist.short_array* block = (mist.short_array*) Native.@new (96);
+            bool created = false;
 
-            // flag1 becomes true only when the call returns normally. If it throws, the finally
-            // block deletes v1 so the raw block does not leak and the exception still propagates.
+            // created becomes true only when the call returns normally. If it throws, the finally
+            // block deletes the raw block so it does not leak and the exception still propagates.
             try {
 
-                if (v1 != null) {
-                    image_ = Module1.hnl (v1, (ulong) num1, (ulong) num2, (ulong) num3, r1, r2, r3);
-                    flag1 = true;
+                if (block != null) {
+                    image_ = Native.create_short_array (block, (ulong) num1, (ulong) num2, (ulong) num3, r1, r2, r3);
+                    created = true;
                 }else{
                     // A null block leaves image_ null. Image then reports IntPtr.Zero, and callers
                     // must check for that.
                     image_ = null;
-                    flag1 = true;
+                    created = true;
                 }
             } finally {
 
-                if (!flag1) {
-                    Module1.delete (v1);
+                if (!created) {
+                    Native.delete (block);
                 }
             }
 
@@ -123,22 +123,22 @@ namespace Mist{
 
             GC.Collect ();
 
-            mist.lw* v1 = (mist.lw*) Module1.@new (96);
-            bool flag1 = false;
+            mist.short_array* block = (mist.short_array*) Native.@new (96);
+            bool created = false;
 
             try {
 
-                if (v1 != null) {
-                    image_ = Module1.hnl (v1, (ulong) num1, (ulong) num2, (ulong) num3);
-                    flag1 = true;
+                if (block != null) {
+                    image_ = Native.create_short_array (block, (ulong) num1, (ulong) num2, (ulong) num3);
+                    created = true;
                 }else{
                     image_ = null;
-                    flag1 = true;
+                    created = true;
                 }
             } finally {
 
-                if (!flag1) {
-                    Module1.delete (v1);
+                if (!created) {
+                    Native.delete (block);
                 }
             }
 
@@ -154,21 +154,21 @@ namespace Mist{
             bVisible = true;
 
             // The zero-dimension constructor adds no memory pressure and forces no collection.
-            mist.lw* v1 = (mist.lw*) Module1.@new (96);
-            bool flag1 = false;
+            mist.short_array* block = (mist.short_array*) Native.@new (96);
+            bool created = false;
 
             try {
 
-                if (v1 != null) {
-                    image_ = Module1.hnl (v1);
-                    flag1 = true;
+                if (block != null) {
+                    image_ = Native.create_short_array (block);
+                    created = true;
                 }else{
                     image_ = null;
-                    flag1 = true;
+                    created = true;
                 }
             } finally {
-                if (!flag1) {
-                    Module1.delete (v1);
+                if (!created) {
+                    Native.delete (block);
                 }
             }
 
@@ -225,9 +225,7 @@ namespace Mist{
             }
             [param: MarshalAs (UnmanagedType.U1)]
             set{
-                bool num;
-                num = value;
-                bEnabled = num;
+                bEnabled = value;
             }
         }
 
@@ -242,9 +240,7 @@ namespace Mist{
             }
             [param: MarshalAs (UnmanagedType.U1)]
             set{
-                bool flag1;
-                flag1 = value;
-                bVisible = flag1;
+                bVisible = value;
             }
         }
 
@@ -271,20 +267,20 @@ namespace Mist{
         /// <exception cref="System.NullReferenceException">Thrown if argument object is null.</exception>
         public void Swap (MistArray a)
         {
-            System.Collections.Hashtable num1;
+            System.Collections.Hashtable table;
 
-            void* m1;
+            void* image;
 
             // Swapping moves ownership of the native image and the table together. Each object
             // later releases whatever it holds at that time. A null argument throws before
             // anything changes.
-            m1 = image_;
+            image = image_;
             image_ = a.image_;
-            a.image_ = m1;
+            a.image_ = image;
  
-            num1 = table_;
+            table = table_;
             table_ = a.table_;
-            a.table_ = num1;
+            a.table_ = table;
         }
 
         #endregion method
@@ -361,22 +357,22 @@ namespace Mist{
 
             GC.Collect ();
 
-            mist.lz* v1 = (mist.lz*) Module1.@new (96);
-            bool flag1 = false;
+            mist.float_array* block = (mist.float_array*) Native.@new (96);
+            bool created = false;
 
-            // Same ownership rule as MistArray: v1 is deleted only when the call throws.
+            // Same ownership rule as MistArray: the block is deleted only when the call throws.
             try {
 
-                if (v1 != null) {
-                    image_ = Module1.hog (v1, (ulong) num1, (ulong) num2, (ulong) num3, r1, r2, r3);
-                    flag1 = true;
+                if (block != null) {
+                    image_ = Native.create_float_array (block, (ulong) num1, (ulong) num2, (ulong) num3, r1, r2, r3);
+                    created = true;
                 }else{
                     image_ = null;
-                    flag1 = true;
+                    created = true;
                 }
             } finally {
-                if (!flag1) {
-                    Module1.delete (v1);
+                if (!created) {
+                    Native.delete (block);
                 }
             }
 
@@ -400,23 +396,23 @@ namespace Mist{
 
             GC.Collect ();
 
-            mist.lz* v1 = (mist.lz*) Module1.@new (96);
-            bool flag1 = false;
+            mist.float_array* block = (mist.float_array*) Native.@new (96);
+            bool created = false;
 
 
             try {
 
-                if (v1 != null) {
-                    image_ = Module1.hog (v1, (ulong) num1, (ulong) num2, (ulong) num3);
-                    flag1 = true;
+                if (block != null) {
+                    image_ = Native.create_float_array (block, (ulong) num1, (ulong) num2, (ulong) num3);
+                    created = true;
                 }else{
                     image_ = null;
-                    flag1 = true;
+                    created = true;
                 }
             } finally {
 
-                if (!flag1) {
-                    Module1.delete (v1);
+                if (!created) {
+                    Native.delete (block);
                 }   
             }
 
@@ -431,21 +427,21 @@ namespace Mist{
             bEnabled = true;
             bVisible = true;
 
-            mist.lz* v1 = (mist.lz*) Module1.@new (96);
-            bool flag1 = false;
+            mist.float_array* block = (mist.float_array*) Native.@new (96);
+            bool created = false;
 
             try {
 
-                if (v1 != null) {
-                    image_ = Module1.hog (v1);
-                    flag1 = true;
+                if (block != null) {
+                    image_ = Native.create_float_array (block);
+                    created = true;
                 }else{
                     image_ = null;
-                    flag1 = true;
+                    created = true;
                 }
             } finally {
-                if (!flag1) {
-                    Module1.delete (v1);
+                if (!created) {
+                    Native.delete (block);
                 }
             }
 
@@ -502,9 +498,7 @@ namespace Mist{
             }
             [param: MarshalAs (UnmanagedType.U1)]
             set{
-                bool num;
-                num = value;
-                bEnabled = num;
+                bEnabled = value;
             }
         }
 
@@ -519,9 +513,7 @@ namespace Mist{
             }
             [param: MarshalAs (UnmanagedType.U1)]
             set{
-                bool flag1;
-                flag1 = value;
-                bVisible = flag1;
+                bVisible = value;
             }
         }
 
@@ -547,18 +539,18 @@ namespace Mist{
         /// </summary>
         public void Swap (MistArrayF a)
         {
-            System.Collections.Hashtable num1;
+            System.Collections.Hashtable table;
 
-            void* m1;
+            void* image;
 
             // Same ownership exchange as MistArray.Swap. The native data is not copied.
-            m1 = image_;
+            image = image_;
             image_ = a.image_;
-            a.image_ = m1;
+            a.image_ = image;
 
-            num1 = table_;
+            table = table_;
             table_ = a.table_;
-            a.table_ = num1;  
+            a.table_ = table;  
         }
 
         #endregion method
@@ -632,22 +624,22 @@ namespace Mist{
 
             GC.Collect ();
 
-            mist.mc* v1 = (mist.mc*) Module1.@new (96);
-            bool flag1 = false;
+            mist.double_array* block = (mist.double_array*) Native.@new (96);
+            bool created = false;
 
-            // Same ownership rule as MistArray: v1 is deleted only when the call throws.
+            // Same ownership rule as MistArray: the block is deleted only when the call throws.
             try {
 
-                if (v1 != null) {
-                    image_ = Module1.hpb (v1, (ulong) num1, (ulong) num2, (ulong) num3, r1, r2, r3);
-                    flag1 = true;
+                if (block != null) {
+                    image_ = Native.create_double_array (block, (ulong) num1, (ulong) num2, (ulong) num3, r1, r2, r3);
+                    created = true;
                 }else{
                     image_ = null;
-                    flag1 = true;
+                    created = true;
                 }
             } finally {
-                if (!flag1) {
-                    Module1.delete (v1);
+                if (!created) {
+                    Native.delete (block);
                 }
             }
 
@@ -671,21 +663,21 @@ namespace Mist{
 
             GC.Collect ();
 
-            mist.mc* v1 = (mist.mc*) Module1.@new (96);
-            bool flag1 = false;
+            mist.double_array* block = (mist.double_array*) Native.@new (96);
+            bool created = false;
 
             try {
 
-                if (v1 != null) {
-                    image_ = Module1.hpb (v1, (ulong) num1, (ulong) num2, (ulong) num3);
-                    flag1 = true;
+                if (block != null) {
+                    image_ = Native.create_double_array (block, (ulong) num1, (ulong) num2, (ulong) num3);
+                    created = true;
                 }else{
                     image_ = null;
-                    flag1 = true;
+                    created = true;
                 }
             } finally {
-                if (!flag1) {
-                    Module1.delete (v1);
+                if (!created) {
+                    Native.delete (block);
                 }
             }
 
@@ -700,20 +692,20 @@ namespace Mist{
             bEnabled = true;
             bVisible = true;
 
-            mist.mc* v1 = (mist.mc*) Module1.@new (96);
-            bool flag1 = false;
+            mist.double_array* block = (mist.double_array*) Native.@new (96);
+            bool created = false;
 
             try {
-                if (v1 != null) {
-                    image_ = Module1.hpb (v1);
-                    flag1 = true;
+                if (block != null) {
+                    image_ = Native.create_double_array (block);
+                    created = true;
                 }else{
                     image_ = null;
-                    flag1 = true;
+                    created = true;
                 }
             } finally {
-                if (!flag1) {
-                    Module1.delete (v1);
+                if (!created) {
+                    Native.delete (block);
                 }
             }
 
@@ -770,9 +762,7 @@ namespace Mist{
             }
             [param: MarshalAs (UnmanagedType.U1)]
             set{
-                bool num;
-                num = value;
-                bEnabled = num;
+                bEnabled = value;
             }
         }
 
@@ -787,9 +777,7 @@ namespace Mist{
             }
             [param: MarshalAs (UnmanagedType.U1)]
             set{
-                bool flag1;
-                flag1 = value;
-                bVisible = flag1;
+                bVisible = value;
             }
         }
 
@@ -815,18 +803,18 @@ namespace Mist{
         /// </summary>
         public void Swap (MistArrayD a)
         {
-            System.Collections.Hashtable num1;
+            System.Collections.Hashtable table;
 
-            void* m1;
+            void* image;
 
             // Same ownership exchange as MistArray.Swap. The native data is not copied.
-            m1 = image_;
+            image = image_;
             image_ = a.image_;
-            a.image_ = m1;
+            a.image_ = image;
 
-            num1 = table_;
+            table = table_;
             table_ = a.table_;
-            a.table_ = num1;
+            a.table_ = table;
         }
 
         #endregion method
@@ -945,9 +933,7 @@ namespace Mist{
             }
             [param: MarshalAs (UnmanagedType.U1)]
             set {
-                bool num;
-                num = value;
-                enabled_ = num;
+                enabled_ = value;
             }
         }
 
@@ -990,9 +976,7 @@ namespace Mist{
                 return value_;
             }
             set {
-                string num;
-                num = value;
-                value_ = num;
+                value_ = value;
             }
         }
 
@@ -1063,7 +1047,7 @@ namespace Mist{
         public static uint create_key (ushort g, ushort e)
         {
             // Same packing as Key, so keys built here match Key for the same group and element.
-            return (uint)(((uint) g) << 16 ^ ((uint) e));
+            return (uint) g << 16 ^ e;
         }
 
         /// <summary>
@@ -1113,7 +1097,7 @@ namespace Mist{
         {
             // With no subscribers the result is true. With several, the value returned by the last
             // delegate in the list is used.
-            if (ProgressCallBack != (ProgressHandler) null)
+            if (ProgressCallBack != null)
                 return ProgressCallBack (percent);
 
             return true;
@@ -1127,7 +1111,7 @@ namespace Mist{
         [return: System.Runtime.InteropServices.MarshalAs (System.Runtime.InteropServices.UnmanagedType.U1)]
         public static bool DoProgressCallBack (double percent)
         {
-            if (ProgressCallBack != (ProgressHandler) null)
+            if (ProgressCallBack != null)
                 return ProgressCallBack ((int) percent);
             return true;
         }
@@ -1146,9 +1130,7 @@ namespace Mist{
                 return wc_;
             }
             set {
-                double num;
-                num = value;
-                wc_ = num;
+                wc_ = value;
             }
         }
 
@@ -1161,9 +1143,7 @@ namespace Mist{
                 return ww_;
             }
             set {
-                double num;
-                num = value;
-                ww_ = num;
+                ww_ = value;
             }
         }
 
@@ -1219,21 +1199,13 @@ namespace Mist{
         private void ReleaseData ()
         {
             // Each native part is passed to its own release call and then deleted.
-            void* o1;
-            void* v1;
-            {
-                v1 = dicm_;
-                if (v1 != null) {
-                    Module1.hfq ((std.ga*) v1);
-                    Module1.delete (v1);
-                }
+            if (dicm_ != null) {
+                Native.release_elements (&dicm_->map);
+                Native.delete (dicm_);
             }
-            {
-                o1 = info_;
-                if (o1 != null) {
-                    Module1.hmt ((mist.dicom.dicom_info*) o1);
-                    Module1.delete (o1);
-                }
+            if (info_ != null) {
+                Native.release_info (info_);
+                Native.delete (info_);
             }
 
             // Both pointers are nulled, so a second call finds null and does nothing. This lets
@@ -1366,7 +1338,7 @@ namespace Mist{
         [return: System.Runtime.InteropServices.MarshalAs (System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool UpdateInfo ()
         {
-            return Module1.hlx ((mist.dicom.dicom_tag_container*) dicm_, (mist.dicom.dicom_info*) info_);
+            return Native.update_info (dicm_, info_);
         }
 
         /// <summary>
@@ -1396,36 +1368,36 @@ namespace Mist{
         /// </summary>
         protected static string GetOrientation (double vX, double vY, double vZ)
         {
-            string o1;
-            double num;
-            double num1;
-            double num2;
+            string label;
+            double absZ;
+            double absY;
+            double absX;
             int i;
-            string o2;
-            string o3;
-            string o4;
+            string zLetter;
+            string yLetter;
+            string xLetter;
 
             // The sign picks the letter for each axis. Zero counts as positive, so it maps to L, P
             // and H.
             if (vX < 0) {
-                o4 = "R";
+                xLetter = "R";
             }else{
-                o4 = "L";
+                xLetter = "L";
             }
             if (vY < 0) {
-                o3 = "A";
+                yLetter = "A";
             }else{
-                o3 = "P";
+                yLetter = "P";
             }
             if (vZ < 0) {
-                o2 = "F";
+                zLetter = "F";
             }else{
-                o2 = "H";
+                zLetter = "H";
             }
-            num2 = System.Math.Abs (vX);
-            num1 = System.Math.Abs (vY);
-            num = System.Math.Abs (vZ);
-            o1 = "";
+            absX = System.Math.Abs (vX);
+            absY = System.Math.Abs (vY);
+            absZ = System.Math.Abs (vZ);
+            label = "";
             i = 0;
 
             // Each pass appends the strictly largest remaining component and zeroes it, so the
@@ -1434,17 +1406,17 @@ namespace Mist{
                 // Components of 0.0001 or less are never emitted. If two remaining magnitudes are
                 // equal, none is strictly larger, the loop breaks, and the label comes out shorter
                 // than three letters.
-                if (num2 > 0.0001 && num2 > num1 && num2 > num) {
-                    o1 = o1 + o4;
-                    num2 = 0;
+                if (absX > 0.0001 && absX > absY && absX > absZ) {
+                    label = label + xLetter;
+                    absX = 0;
                 }else{
-                    if (num1 > 0.0001 && num1 > num2 && num1 > num) {
-                        o1 = o1 + o3;
-                        num1 = 0;
+                    if (absY > 0.0001 && absY > absX && absY > absZ) {
+                        label = label + yLetter;
+                        absY = 0;
                     }else{
-                        if (num > 0.0001 && num > num2 && num > num1) {
-                            o1 = o1 + o2;
-                            num = 0;
+                        if (absZ > 0.0001 && absZ > absX && absZ > absY) {
+                            label = label + zLetter;
+                            absZ = 0;
                         }else{
                             break;
                         }
@@ -1456,7 +1428,7 @@ namespace Mist{
 
             } while (i < 3);
 
-            return o1;
+            return label;
         }
         #endregion method
 
@@ -1490,27 +1462,16 @@ namespace Mist{
         /// </summary>
         public unsafe object Clone ()
         {
-            DICOM d;
-            void* o1;
-            void* v1;
-            var v2 =  new DICOM ();
-            {
-                o1 = dicm_;
-                if (o1 != null) {
-                    Module1.hte((std.ga*) v2.dicm_, (std.ga*) o1);
-                }
+            var d = new DICOM ();
+            if (dicm_ != null) {
+                Native.copy_elements (&d.dicm_->map, &dicm_->map);
             }
-            {
-                v1 = info_;
-                if (v1 != null) {
-                    Module1.hls ((mist.dicom.dicom_info*) v2.info_, (mist.dicom.dicom_info*) v1);
-                }
+            if (info_ != null) {
+                Native.copy_info (d.info_, info_);
             }
-            v2.path_ = path_;
-            v2.pixel_value_min_ = pixel_value_min_;
-            v2.pixel_value_max_ = pixel_value_max_;
-
-            d = v2;
+            d.path_ = path_;
+            d.pixel_value_min_ = pixel_value_min_;
+            d.pixel_value_max_ = pixel_value_max_;
 
             return d;
         }
@@ -1526,10 +1487,10 @@ namespace Mist{
 
         #region Dispose pattern
 
-        protected void Dispose ([System.Runtime.InteropServices.MarshalAs (System.Runtime.InteropServices.UnmanagedType.U1)] bool a)
+        protected void Dispose ([System.Runtime.InteropServices.MarshalAs (System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
             // Release happens only for an explicit dispose. The false path frees nothing.
-            if (a) {
+            if (disposing) {
                 ReleaseData ();
             }
         }
@@ -1574,7 +1535,7 @@ namespace Mist{
         {
             // No subscribers yields true, so progress reporting never stops the operation by
             // itself.
-            if (ProgressCallBack != (ProgressHandler) null) {
+            if (ProgressCallBack != null) {
                 return ProgressCallBack (percent);
             }
             return true;
@@ -1588,7 +1549,7 @@ namespace Mist{
         [return: MarshalAs(UnmanagedType.U1)]
         public static bool DoProgressCallBack (double percent)
         {
-            if (ProgressCallBack != (ProgressHandler) null)
+            if (ProgressCallBack != null)
                 return ProgressCallBack ((int) percent);
 
             return true;
@@ -1632,7 +1593,7 @@ namespace Mist{
         {
             // Same rule as Misc: true when nobody is subscribed, otherwise the last delegate's
             // answer.
-            if (ProgressCallBack != (ProgressHandler) null)
+            if (ProgressCallBack != null)
                 return ProgressCallBack (percent);
 
             return true;
@@ -1646,7 +1607,7 @@ namespace Mist{
         [return: MarshalAs(UnmanagedType.U1)]
         public static bool DoProgressCallBack (double percent)
         {
-            if (ProgressCallBack != (ProgressHandler) null)
+            if (ProgressCallBack != null)
                 return ProgressCallBack ((int) percent);
             return true;
         }

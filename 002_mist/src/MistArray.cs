@@ -11,12 +11,12 @@ namespace Mist
         {
             if (image_ != null) {
                 // The same size as the constructor gave GC.AddMemoryPressure.
-                mist.lw* a = (mist.lw*) image_;
+                mist.short_array* a = (mist.short_array*) image_;
                 long num = (long) (a->size1 * a->size2 * a->size3) * sizeof (short);
                 if (num > 0) {
                     GC.RemoveMemoryPressure (num);
                 }
-                Module1.release_array (image_);
+                Native.release_array (image_);
                 image_ = null;
             }
         }
@@ -30,9 +30,9 @@ namespace Mist
         /// </remarks>
         public object Clone ()
         {
-            mist.lw* a = (mist.lw*) image_;
+            mist.short_array* a = (mist.short_array*) image_;
             var m = new MistArray ((int) a->size1, (int) a->size2, (int) a->size3, a->reso1, a->reso2, a->reso3);
-            Module1.copy_array (m.image_, image_, sizeof (short));
+            Native.copy_array (m.image_, image_, sizeof (short));
             m.table_ = (System.Collections.Hashtable) table_.Clone ();
             m.bEnabled = bEnabled;
             m.bVisible = bVisible;
@@ -49,12 +49,12 @@ namespace Mist
         {
             if (image_ != null) {
                 // The same size as the constructor gave GC.AddMemoryPressure.
-                mist.lz* a = (mist.lz*) image_;
+                mist.float_array* a = (mist.float_array*) image_;
                 long num = (long) (a->size1 * a->size2 * a->size3) * sizeof (float);
                 if (num > 0) {
                     GC.RemoveMemoryPressure (num);
                 }
-                Module1.release_array (image_);
+                Native.release_array (image_);
                 image_ = null;
             }
         }
@@ -68,9 +68,9 @@ namespace Mist
         /// </remarks>
         public object Clone ()
         {
-            mist.lz* a = (mist.lz*) image_;
+            mist.float_array* a = (mist.float_array*) image_;
             var m = new MistArrayF ((int) a->size1, (int) a->size2, (int) a->size3, a->reso1, a->reso2, a->reso3);
-            Module1.copy_array (m.image_, image_, sizeof (float));
+            Native.copy_array (m.image_, image_, sizeof (float));
             m.table_ = (System.Collections.Hashtable) table_.Clone ();
             m.bEnabled = bEnabled;
             m.bVisible = bVisible;
@@ -87,12 +87,12 @@ namespace Mist
         {
             if (image_ != null) {
                 // The same size as the constructor gave GC.AddMemoryPressure.
-                mist.mc* a = (mist.mc*) image_;
+                mist.double_array* a = (mist.double_array*) image_;
                 long num = (long) (a->size1 * a->size2 * a->size3) * sizeof (double);
                 if (num > 0) {
                     GC.RemoveMemoryPressure (num);
                 }
-                Module1.release_array (image_);
+                Native.release_array (image_);
                 image_ = null;
             }
         }
@@ -106,9 +106,9 @@ namespace Mist
         /// </remarks>
         public object Clone ()
         {
-            mist.mc* a = (mist.mc*) image_;
+            mist.double_array* a = (mist.double_array*) image_;
             var m = new MistArrayD ((int) a->size1, (int) a->size2, (int) a->size3, a->reso1, a->reso2, a->reso3);
-            Module1.copy_array (m.image_, image_, sizeof (double));
+            Native.copy_array (m.image_, image_, sizeof (double));
             m.table_ = (System.Collections.Hashtable) table_.Clone ();
             m.bEnabled = bEnabled;
             m.bVisible = bVisible;

@@ -12,7 +12,7 @@ namespace mist.dicom
 
         internal static ushort undefined_length_16()
         {
-            return 65535;
+            return ushort.MaxValue;
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace mist.dicom
         /// </summary>
         internal static long length_to_long(ushort nbytes)
         {
-            if (nbytes == 65535)
+            if (nbytes == ushort.MaxValue)
             {
                 return -1L;
             }

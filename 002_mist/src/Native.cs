@@ -11,7 +11,7 @@ namespace mist
     /// <summary>
     /// The array of Mist::MistArray (short): three sizes, three resolutions and the data.
     /// </summary>
-    internal unsafe struct lw
+    internal unsafe struct short_array
     {
         internal ulong size1, size2, size3;
         internal double reso1, reso2, reso3;
@@ -19,9 +19,9 @@ namespace mist
     }
 
     /// <summary>
-    /// The array of Mist::MistArrayF (float), laid out as mist::lw.
+    /// The array of Mist::MistArrayF (float), laid out as mist::short_array.
     /// </summary>
-    internal unsafe struct lz
+    internal unsafe struct float_array
     {
         internal ulong size1, size2, size3;
         internal double reso1, reso2, reso3;
@@ -29,9 +29,9 @@ namespace mist
     }
 
     /// <summary>
-    /// The array of Mist::MistArrayD (double), laid out as mist::lw.
+    /// The array of Mist::MistArrayD (double), laid out as mist::short_array.
     /// </summary>
-    internal unsafe struct mc
+    internal unsafe struct double_array
     {
         internal ulong size1, size2, size3;
         internal double reso1, reso2, reso3;
@@ -44,7 +44,7 @@ namespace std
     /// <summary>
     /// The map of DICOM elements: a GCHandle of the managed mist::dicom::dicom_element_map.
     /// </summary>
-    internal struct ga
+    internal struct map
     {
         internal IntPtr elements;
     }
@@ -57,7 +57,7 @@ namespace mist.dicom
     /// </summary>
     internal struct dicom_tag_container
     {
-        internal std.ga map;
+        internal std.map map;
     }
 
     /// <summary>
@@ -85,7 +85,7 @@ namespace mist.dicom
     }
 }
 
-internal static unsafe class Module1
+internal static unsafe class Native
 {
     /// <summary>
     /// A zeroed block of nbytes bytes.
@@ -108,9 +108,9 @@ internal static unsafe class Module1
 
     private static void* create_array (void* block, ulong s1, ulong s2, ulong s3, double r1, double r2, double r3, int element_size)
     {
-        // The three array structures share one layout, so mist::lw stands for all of them. A
-        // depth of 0 is a two-dimensioned array.
-        mist.lw* a = (mist.lw*) block;
+        // The three array structures share one layout, so mist::short_array stands for all of
+        // them. A depth of 0 is a two-dimensioned array.
+        mist.short_array* a = (mist.short_array*) block;
         a->size1 = s1;
         a->size2 = s2;
         a->size3 = s3;
@@ -124,7 +124,7 @@ internal static unsafe class Module1
 
     internal static long array_bytes (void* block, int element_size)
     {
-        mist.lw* a = (mist.lw*) block;
+        mist.short_array* a = (mist.short_array*) block;
         return (long) (a->size1 * a->size2 * (a->size3 == 0 ? 1 : a->size3)) * element_size;
     }
 
@@ -132,7 +132,7 @@ internal static unsafe class Module1
     {
         long nbytes = array_bytes (src, element_size);
         if (nbytes > 0) {
-            Buffer.MemoryCopy (((mist.lw*) src)->data, ((mist.lw*) dst)->data, nbytes, nbytes);
+            Buffer.MemoryCopy (((mist.short_array*) src)->data, ((mist.short_array*) dst)->data, nbytes, nbytes);
         }
     }
 
@@ -141,56 +141,56 @@ internal static unsafe class Module1
     /// </summary>
     internal static void release_array (void* block)
     {
-        mist.lw* a = (mist.lw*) block;
+        mist.short_array* a = (mist.short_array*) block;
         if (a->data != null) {
             delete (a->data);
         }
         delete (block);
     }
 
-    internal static mist.lw* hnl (mist.lw* a)
+    internal static mist.short_array* create_short_array (mist.short_array* a)
     {
-        return (mist.lw*) create_array (a, 0, 0, 0, 1, 1, 1, sizeof (short));
+        return (mist.short_array*) create_array (a, 0, 0, 0, 1, 1, 1, sizeof (short));
     }
 
-    internal static mist.lw* hnl (mist.lw* a, ulong s1, ulong s2, ulong s3)
+    internal static mist.short_array* create_short_array (mist.short_array* a, ulong s1, ulong s2, ulong s3)
     {
-        return (mist.lw*) create_array (a, s1, s2, s3, 1, 1, 1, sizeof (short));
+        return (mist.short_array*) create_array (a, s1, s2, s3, 1, 1, 1, sizeof (short));
     }
 
-    internal static mist.lw* hnl (mist.lw* a, ulong s1, ulong s2, ulong s3, double r1, double r2, double r3)
+    internal static mist.short_array* create_short_array (mist.short_array* a, ulong s1, ulong s2, ulong s3, double r1, double r2, double r3)
     {
-        return (mist.lw*) create_array (a, s1, s2, s3, r1, r2, r3, sizeof (short));
+        return (mist.short_array*) create_array (a, s1, s2, s3, r1, r2, r3, sizeof (short));
     }
 
-    internal static mist.lz* hog (mist.lz* a)
+    internal static mist.float_array* create_float_array (mist.float_array* a)
     {
-        return (mist.lz*) create_array (a, 0, 0, 0, 1, 1, 1, sizeof (float));
+        return (mist.float_array*) create_array (a, 0, 0, 0, 1, 1, 1, sizeof (float));
     }
 
-    internal static mist.lz* hog (mist.lz* a, ulong s1, ulong s2, ulong s3)
+    internal static mist.float_array* create_float_array (mist.float_array* a, ulong s1, ulong s2, ulong s3)
     {
-        return (mist.lz*) create_array (a, s1, s2, s3, 1, 1, 1, sizeof (float));
+        return (mist.float_array*) create_array (a, s1, s2, s3, 1, 1, 1, sizeof (float));
     }
 
-    internal static mist.lz* hog (mist.lz* a, ulong s1, ulong s2, ulong s3, double r1, double r2, double r3)
+    internal static mist.float_array* create_float_array (mist.float_array* a, ulong s1, ulong s2, ulong s3, double r1, double r2, double r3)
     {
-        return (mist.lz*) create_array (a, s1, s2, s3, r1, r2, r3, sizeof (float));
+        return (mist.float_array*) create_array (a, s1, s2, s3, r1, r2, r3, sizeof (float));
     }
 
-    internal static mist.mc* hpb (mist.mc* a)
+    internal static mist.double_array* create_double_array (mist.double_array* a)
     {
-        return (mist.mc*) create_array (a, 0, 0, 0, 1, 1, 1, sizeof (double));
+        return (mist.double_array*) create_array (a, 0, 0, 0, 1, 1, 1, sizeof (double));
     }
 
-    internal static mist.mc* hpb (mist.mc* a, ulong s1, ulong s2, ulong s3)
+    internal static mist.double_array* create_double_array (mist.double_array* a, ulong s1, ulong s2, ulong s3)
     {
-        return (mist.mc*) create_array (a, s1, s2, s3, 1, 1, 1, sizeof (double));
+        return (mist.double_array*) create_array (a, s1, s2, s3, 1, 1, 1, sizeof (double));
     }
 
-    internal static mist.mc* hpb (mist.mc* a, ulong s1, ulong s2, ulong s3, double r1, double r2, double r3)
+    internal static mist.double_array* create_double_array (mist.double_array* a, ulong s1, ulong s2, ulong s3, double r1, double r2, double r3)
     {
-        return (mist.mc*) create_array (a, s1, s2, s3, r1, r2, r3, sizeof (double));
+        return (mist.double_array*) create_array (a, s1, s2, s3, r1, r2, r3, sizeof (double));
     }
 
     #endregion
@@ -200,7 +200,7 @@ internal static unsafe class Module1
     /// <summary>
     /// The managed map of a tag container, made on first use.
     /// </summary>
-    internal static mist.dicom.dicom_element_map map_of (std.ga* m)
+    internal static mist.dicom.dicom_element_map map_of (std.map* m)
     {
         if (m->elements == IntPtr.Zero) {
             m->elements = GCHandle.ToIntPtr (GCHandle.Alloc (new mist.dicom.dicom_element_map ()));
@@ -211,7 +211,7 @@ internal static unsafe class Module1
     /// <summary>
     /// Releases the elements of a tag container.
     /// </summary>
-    internal static void hfq (std.ga* m)
+    internal static void release_elements (std.map* m)
     {
         if (m->elements != IntPtr.Zero) {
             GCHandle.FromIntPtr (m->elements).Free ();
@@ -222,7 +222,7 @@ internal static unsafe class Module1
     /// <summary>
     /// Copies the elements of src into dst.
     /// </summary>
-    internal static void hte (std.ga* dst, std.ga* src)
+    internal static void copy_elements (std.map* dst, std.map* src)
     {
         mist.dicom.dicom_element_map to = map_of (dst);
         mist.dicom.dicom_element_map from = map_of (src);
@@ -233,12 +233,12 @@ internal static unsafe class Module1
         }
     }
 
-    internal static void hmt (mist.dicom.dicom_info* info)
+    internal static void release_info (mist.dicom.dicom_info* info)
     {
         *info = new mist.dicom.dicom_info ();
     }
 
-    internal static void hls (mist.dicom.dicom_info* dst, mist.dicom.dicom_info* src)
+    internal static void copy_info (mist.dicom.dicom_info* dst, mist.dicom.dicom_info* src)
     {
         *dst = *src;
     }
@@ -247,7 +247,7 @@ internal static unsafe class Module1
     /// Fills the image information from the tags. It returns false when the tags do not
     /// describe an image.
     /// </summary>
-    internal static bool hlx (mist.dicom.dicom_tag_container* dicm, mist.dicom.dicom_info* info)
+    internal static bool update_info (mist.dicom.dicom_tag_container* dicm, mist.dicom.dicom_info* info)
     {
         mist.dicom.dicom_element_map map = map_of (&dicm->map);
         string syntax = map.text (0x0002, 0x0010) ?? map.transfer_syntax;
