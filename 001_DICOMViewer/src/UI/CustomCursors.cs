@@ -1,5 +1,4 @@
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 
 namespace DICOMViewer.UI
@@ -19,7 +18,6 @@ namespace DICOMViewer.UI
         /// </summary>
         static CustomCursors()
         {
-            Assembly assembly = Assembly.GetExecutingAssembly();
             // A Cursor needs a stream, so the resource bytes are wrapped in memory; the stream is
             // closed once the cursor has been built.
             using (Stream memory = new MemoryStream(Properties.Resources.drag))
