@@ -24,7 +24,7 @@ fi
 gcc -shared -fPIC -O2 -o stubs/win32/libwin32.so stubs/win32/win32.c -lX11
 
 dotnet build tests/Tests.csproj -nologo -v q
-dotnet build 002_mist/example/MistExample.csproj -nologo -v q
+dotnet build Mist/example/MistExample.csproj -nologo -v q
 
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noshadow
