@@ -1763,25 +1763,25 @@ namespace CrtImplementationDetails {
 [StructLayout (LayoutKind.Sequential, Size = 8)]
 internal struct IUnknown
 {
-    private long ivw;
+    private long placeholder;
 }
 
 [StructLayout (LayoutKind.Sequential, Size = 4)]
 internal struct HINSTANCE__
 {
-    private int iwe;
+    private int placeholder;
 }
 
 [StructLayout (LayoutKind.Sequential, Size = 8)]
 internal struct ICorRuntimeHost
 {
-    private long iwg;
+    private long placeholder;
 }
 
 [StructLayout (LayoutKind.Sequential, Size = 8)]
 internal struct ICLRRuntimeHost
 {
-    private long iwb;
+    private long placeholder;
 }
 
 /// <summary>
@@ -1791,25 +1791,25 @@ internal struct ICLRRuntimeHost
 [StructLayout (LayoutKind.Sequential, Size = 80)]
 internal struct JPEG16SourceManagerStruct
 {
-    private long itu;
+    private long placeholder;
 }
 
 [StructLayout (LayoutKind.Sequential, Size = 80)]
 internal struct JPEG12SourceManagerStruct
 {
-    private long ito;
+    private long placeholder;
 }
 
 [StructLayout (LayoutKind.Sequential, Size = 4)]
 internal struct HWND__
 {
-    private int ivl;
+    private int placeholder;
 }
 
 [StructLayout (LayoutKind.Sequential, Size = 4)]
 internal struct HDC__
 {
-    private int ivm;
+    private int placeholder;
 }
 
 /// <summary>
@@ -1819,11 +1819,11 @@ internal struct HDC__
 [StructLayout (LayoutKind.Sequential, Size = 64)]
 internal struct EHExceptionRecord
 {
-    private long iwl;
+    private long placeholder;
 
     [StructLayout (LayoutKind.Sequential, Size = 32)]
     public struct EHParameters
     {
-        private long iwm;
+        private long placeholder;
     }
 }
