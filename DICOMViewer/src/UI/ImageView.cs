@@ -158,24 +158,22 @@ namespace DICOMViewer.UI {
 
         protected override void OnPaint(PaintEventArgs e) {
             Graphics g = e.Graphics;
-            System.Drawing.Drawing2D.SmoothingMode orgSm = g.SmoothingMode, sm = g.SmoothingMode;
-            sm = System.Drawing.Drawing2D.SmoothingMode.HighSpeed;
-            g.SmoothingMode = sm;
-            System.Drawing.Drawing2D.InterpolationMode orgIm = g.InterpolationMode, im = g.InterpolationMode;
+            System.Drawing.Drawing2D.SmoothingMode orgSm = g.SmoothingMode;
+            g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighSpeed;
+            System.Drawing.Drawing2D.InterpolationMode orgIm = g.InterpolationMode;
             // Nearest neighbour keeps magnified pixels unblended. Both modes are restored at the
             // end of painting.
-            im = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
-            g.InterpolationMode = im;
+            g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
             if (image_ != null) {
                 // Fit mode ignores Zoom and Position. It takes the smaller ratio so the whole
                 // width and stretched height fit. For a 400x300 control and a 200x200 image, the
                 // ratios are 2 and 1.5, so the image is drawn 300 wide at left 50, top 0.
                 if (this.AutoZoom == true && this.Image.Width != 0 && this.Image.Height != 0) {
-                    double ratioW = (double)this.Width / (double)this.Image.Width;
-                    double ratioH = (double)this.Height / ((double)this.Image.Height * this.resoY / this.resoX);
+                    double ratioW = (double)this.Width / this.Image.Width;
+                    double ratioH = this.Height / (this.Image.Height * this.resoY / this.resoX);
                     double ratio = ratioW < ratioH ? ratioW : ratioH;
-                    double left = (double)((this.Width - (double)image_.Width * ratio) / 2);
-                    double top = (double)((this.Height - (double)image_.Height * this.resoY / this.resoX * ratio) / 2);
+                    double left = (this.Width - image_.Width * ratio) / 2;
+                    double top = (this.Height - image_.Height * this.resoY / this.resoX * ratio) / 2;
                     double imageWidth = image_.Width * ratio;
                     // Height is stretched by resoY/resoX for non-square pixels. For example, resoY
                     // 2 and resoX 1 doubles the drawn height.
@@ -187,8 +185,8 @@ namespace DICOMViewer.UI {
                     // Position is scaled by zoom on top of the centring offset. With zoom 2,
                     // position.X 10, width 400 and image width 100: left = 20 + (400 - 200) / 2 =
                     // 120.
-                    double left = (double)position.X * rz + (double)((this.Width - (double)image_.Width * rz) / 2);
-                    double top = (double)position.Y * rz + (double)((this.Height - (double)image_.Height * this.resoY / this.resoX * rz) / 2);
+                    double left = position.X * rz + (this.Width - image_.Width * rz) / 2;
+                    double top = position.Y * rz + (this.Height - image_.Height * this.resoY / this.resoX * rz) / 2;
                     double imageWidth = image_.Width * rz;
                     double imageHeight = image_.Height * this.resoY / this.resoX * rz;
                     g.DrawImage(image_, new RectangleF((float)left, (float)top, (float)imageWidth, (float)imageHeight));

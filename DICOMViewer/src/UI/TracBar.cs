@@ -420,7 +420,7 @@ namespace DICOMViewer.UI
 		{
 			// tickNum == 1 would make this divisor zero, giving infinity; that value is only used
 			// in the tickNum > 1 branch.
-			double interval = (double)rc.Width / (double)(this.tickNum - 1);
+			double interval = (double)rc.Width / (this.tickNum - 1);
 			Rectangle rcStart = new Rectangle (0, 0, 0, 4);
 			Rectangle rcTick  = new Rectangle (0, 0, 0, 3);
 			int i;
@@ -457,7 +457,7 @@ namespace DICOMViewer.UI
 		/// </summary>
 		public void DrawVerticalTicks(Graphics g, Rectangle rc, bool isRight2Left)
 		{
-			double interval = (double)rc.Height / (double)(this.tickNum - 1);
+			double interval = (double)rc.Height / (this.tickNum - 1);
 			Rectangle rcStart = new Rectangle (0, 0, 4, 0);
 			Rectangle rcTick  = new Rectangle (0, 0, 3, 0);
 			int i;

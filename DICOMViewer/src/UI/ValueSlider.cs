@@ -195,7 +195,7 @@ namespace DICOMViewer.UI
         {
             // Slider steps are stored in whole positions; LargeChange 0.5 with iKeta 10 is stored
             // as 5, and anything below one position is truncated to 0.
-            get { return ((decimal)trackBar.LargeChange) / iKeta; }
+            get { return trackBar.LargeChange / iKeta; }
             set { trackBar.LargeChange = (int)(value * iKeta); }
         }
         /// <summary>
@@ -206,7 +206,7 @@ namespace DICOMViewer.UI
         [DefaultValue(typeof(decimal), "1")]
         public decimal SmallChange
         {
-            get { return ((decimal)trackBar.SmallChange) / iKeta; }
+            get { return trackBar.SmallChange / iKeta; }
             set { trackBar.SmallChange = (int)(value * iKeta); }
         }
 
@@ -321,7 +321,7 @@ namespace DICOMViewer.UI
             // Turns the position back into a value; position 125 with iKeta 100 and Minimum 0
             // gives 1.25. The clamp covers the last position, which can run past Maximum after
             // range rounding.
-            decimal val = (decimal)trackBar.Value / iKeta + Minimum;
+            decimal val = trackBar.Value / iKeta + Minimum;
             if (val < Minimum)
                 val = Minimum;
             else if (val > Maximum)
@@ -339,7 +339,7 @@ namespace DICOMViewer.UI
             // Same conversion as trackBar_ValueChanged, but it raises ValueChanging so listeners
             // can follow a drag while it is under way.
             numericEdit.ValueChanged -= new System.EventHandler(this.numericEdit_ValueChanged);
-            decimal val = (decimal)trackBar.Value / iKeta + Minimum;
+            decimal val = trackBar.Value / iKeta + Minimum;
             if (val < Minimum)
                 val = Minimum;
             else if (val > Maximum)

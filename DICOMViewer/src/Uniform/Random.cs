@@ -50,7 +50,7 @@ namespace DICOMViewer.Uniform
 			// have no effect on uint.
 			mt_ [0] = seed & 0xffffffff;
 			for (this.mti_ = 1; this.mti_ < this.mt_.Length; this.mti_++) {
-				this.mt_ [this.mti_] = (uint)(1812433253U * (this.mt_ [this.mti_ - 1] ^ (this.mt_ [this.mti_ - 1] >> 30)) + this.mti_);
+				this.mt_ [this.mti_] = 1812433253U * (this.mt_ [this.mti_ - 1] ^ (this.mt_ [this.mti_ - 1] >> 30)) + this.mti_;
 				this.mt_ [this.mti_] &= 0xffffffff;
 			}
 		}
@@ -125,7 +125,7 @@ namespace DICOMViewer.Uniform
 		public double Real3()
 		{
 			uint y = this.Int32();
-			return (((double) y) + 0.5) / 4294967296.0;
+			return (y + 0.5) / 4294967296.0;
 		}
 		/// <summary>
 		/// 範囲[0,1)で53ビット実数の一様乱数を計算します。
