@@ -58,16 +58,16 @@ namespace Mist{
         {
             bEnabled = true;
             bVisible = true;
-            long num;
+            long bytes;
 
             // Byte size is the element count times the element size. For example 512 x 512 x 100
             // shorts gives 52,428,800 bytes.
-            num = (long) num1 * num2 * num3 * sizeof (short);
+            bytes = (long) num1 * num2 * num3 * sizeof (short);
 
             // GC.AddMemoryPressure rejects values that are not positive. The guard therefore skips
             // it for zero-sized or negative-dimension arrays.
-            if (num > 0) {
-                GC.AddMemoryPressure (num);
+            if (bytes > 0) {
+                GC.AddMemoryPressure (bytes);
             }
 
             // A full collection runs on every sized construction before the native block is
@@ -111,14 +111,14 @@ namespace Mist{
         {
             bEnabled = true;
             bVisible = true;
-            long num;
+            long bytes;
 
             // Same size rule as the constructor with spacing. For example 256 x 256 x 1 shorts
             // gives 131,072 bytes.
-            num = (long) num1 * num2 * num3 * sizeof (short);
+            bytes = (long) num1 * num2 * num3 * sizeof (short);
 
-            if (num > 0) {
-                GC.AddMemoryPressure (num);
+            if (bytes > 0) {
+                GC.AddMemoryPressure (bytes);
             }
 
             GC.Collect ();
@@ -345,14 +345,14 @@ namespace Mist{
         {
             bEnabled = true;
             bVisible = true;
-            long num;
+            long bytes;
 
             // Element size is 4 bytes here. For example 512 x 512 x 100 floats gives 104,857,600
             // bytes.
-            num = (long) num1 * num2 * num3 * sizeof (float);
+            bytes = (long) num1 * num2 * num3 * sizeof (float);
 
-            if (num > 0) {
-                GC.AddMemoryPressure (num);
+            if (bytes > 0) {
+                GC.AddMemoryPressure (bytes);
             }
 
             GC.Collect ();
@@ -386,12 +386,12 @@ namespace Mist{
         {
             bEnabled = true;
             bVisible = true;
-            long num;
+            long bytes;
 
-            num = (long) num1 * num2 * num3 * sizeof (float);
+            bytes = (long) num1 * num2 * num3 * sizeof (float);
 
-            if (num > 0) {
-                GC.AddMemoryPressure (num);
+            if (bytes > 0) {
+                GC.AddMemoryPressure (bytes);
             }
 
             GC.Collect ();
@@ -613,13 +613,13 @@ namespace Mist{
         {
             bEnabled = true;
             bVisible = true;
-            long num;
+            long bytes;
 
             // Element size is 8 bytes here. For example 512 x 512 x 100 doubles gives 209,715,200
             // bytes.
-            num = (long) num1 * num2 * num3 * sizeof (double);
-            if (num > 0) {
-                GC.AddMemoryPressure (num);
+            bytes = (long) num1 * num2 * num3 * sizeof (double);
+            if (bytes > 0) {
+                GC.AddMemoryPressure (bytes);
             }
 
             GC.Collect ();
@@ -653,12 +653,12 @@ namespace Mist{
         {
             bEnabled = true;
             bVisible = true;
-            long num;
+            long bytes;
 
-            num = (long) num1 * num2 * num3 * sizeof (double);
+            bytes = (long) num1 * num2 * num3 * sizeof (double);
 
-            if (num > 0) {
-                GC.AddMemoryPressure (num);
+            if (bytes > 0) {
+                GC.AddMemoryPressure (bytes);
             }
 
             GC.Collect ();

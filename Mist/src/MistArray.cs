@@ -12,9 +12,9 @@ namespace Mist
             if (image_ != null) {
                 // The same size as the constructor gave GC.AddMemoryPressure.
                 mist.short_array* a = (mist.short_array*) image_;
-                long num = (long) (a->size1 * a->size2 * a->size3) * sizeof (short);
-                if (num > 0) {
-                    GC.RemoveMemoryPressure (num);
+                long bytes = (long) (a->size1 * a->size2 * a->size3) * sizeof (short);
+                if (bytes > 0) {
+                    GC.RemoveMemoryPressure (bytes);
                 }
                 Native.release_array (image_);
                 image_ = null;
@@ -50,9 +50,9 @@ namespace Mist
             if (image_ != null) {
                 // The same size as the constructor gave GC.AddMemoryPressure.
                 mist.float_array* a = (mist.float_array*) image_;
-                long num = (long) (a->size1 * a->size2 * a->size3) * sizeof (float);
-                if (num > 0) {
-                    GC.RemoveMemoryPressure (num);
+                long bytes = (long) (a->size1 * a->size2 * a->size3) * sizeof (float);
+                if (bytes > 0) {
+                    GC.RemoveMemoryPressure (bytes);
                 }
                 Native.release_array (image_);
                 image_ = null;
@@ -88,9 +88,9 @@ namespace Mist
             if (image_ != null) {
                 // The same size as the constructor gave GC.AddMemoryPressure.
                 mist.double_array* a = (mist.double_array*) image_;
-                long num = (long) (a->size1 * a->size2 * a->size3) * sizeof (double);
-                if (num > 0) {
-                    GC.RemoveMemoryPressure (num);
+                long bytes = (long) (a->size1 * a->size2 * a->size3) * sizeof (double);
+                if (bytes > 0) {
+                    GC.RemoveMemoryPressure (bytes);
                 }
                 Native.release_array (image_);
                 image_ = null;
